@@ -1,0 +1,24 @@
+// The caller's part: creates the log file and the writer, opens a PST, saves a distribution list into
+// Contacts\Lists, then logs on to the same PST path and prints what that folder holds.
+using System;
+using System.IO;
+using Logger;
+using PSTWriter;
+using Redemption;
+using TORTEZA.SysMessagingItems;
+
+string workFolder = Path.Combine(Path.GetTempPath(), "pstwriter-example");
+Directory.CreateDirectory(workFolder);
+string pstPath = Path.Combine(workFolder, "export.pst");
+
+var writer = new RedemptionWriter(new LogFile(Path.Combine(workFolder, "export.log")), workFolder);
+writer.OpenPST(pstPath);
+var list = new DistListItem { Subject = "Project team", Body = "Everyone on the project" };
+list.Members.Add("ann@example.com");
+list.Members.Add("bob@example.com");
+Console.WriteLine("SaveDistListToPST returned " + writer.SaveDistListToPST(list, @"Contacts\Lists"));
+writer.ClosePST();
+
+RDOFolder folder = new RDOSession().LogonPstStore(pstPath).IPMRootFolder.Folders.Item("Contacts").Folders.Item("Lists");
+foreach (RDODistListItem item in folder.Items)
+    Console.WriteLine(item.Subject + ": " + string.Join(", ", item.Members));
