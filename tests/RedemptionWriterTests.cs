@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Logger;
 using PSTWriter;
 using Redemption;
@@ -86,5 +87,63 @@ public class RedemptionWriterTests : IDisposable
         Assert.Equal(expected, writer.SaveDistListToPST(List("Team", "ann@example.com"), "Lists"));
         Assert.Equal(expectedEvents, events);
         Assert.Equal(expected ? 1 : 0, Folder(store, "Lists").Items.Count());
+    }
+
+    private RDOAttachment SaveListWithEmbedded(GenericMessageItem embedded, string fileName)
+    {
+        RedemptionWriter writer = OpenWriter(out RDOStore store);
+        DistListItem list = List("Team");
+        list.Attachments.Add(new Attachment { FileName = fileName, DisplayName = "Shown", Position = 3, EmbeddedMessage = embedded });
+        Assert.True(writer.SaveDistListToPST(list, "Lists"));
+        return Assert.Single(Assert.Single(Folder(store, "Lists").Items).Attachments);
+    }
+
+    [Fact]
+    public void AllSevenKindsNestAsEmbeddedAttachments()
+    {
+        GenericMessageItem[] chain = { new Mail(), new ContactItem(), new AppointmentItem(), new NoteItem(),
+                                       new TaskItem(), new JournalItem(), new DistListItem() };
+        for (int i = 0; i < chain.Length; i++)
+        {
+            chain[i].Subject = "Nested " + i;
+            chain[i].UnRead = true;
+            if (i > 0)
+                chain[i - 1].Attachments.Add(new Attachment { FileName = "item" + i + ".doc", DisplayName = "unused", Position = i, EmbeddedMessage = chain[i] });
+        }
+
+        RDOAttachment attachment = SaveListWithEmbedded(chain[0], "mail.doc");
+
+        Assert.Equal(("Shown", "mail.msg", 3), (attachment.DisplayName, attachment.FileName, attachment.Position));
+        string content = Encoding.UTF8.GetString(attachment.Content);
+        for (int i = 0; i < chain.Length; i++)
+        {
+            Assert.Contains("Subject: Nested " + i, content);
+            if (i > 0)
+                Assert.Contains($"Attachment: item{i}.doc (item{i}.msg) at {i}", content);
+            Assert.False(chain[i].UnRead);
+        }
+        Assert.Empty(Directory.GetFiles(temp, "*.msg"));
+    }
+
+    [Theory]
+    [InlineData("report.pdf", "report.msg")]
+    [InlineData("", "Untitled.msg")]
+    [InlineData("q3/notes", "q3notes.msg")]
+    public void TheTemporaryMsgIsNamedAfterTheAttachment(string fileName, string expected)
+    {
+        Assert.Equal(expected, SaveListWithEmbedded(new NoteItem(), fileName).FileName);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void AnOLEObjectKeepsTheMailsRTFBody(bool isOLEObject)
+    {
+        var mail = new Mail { Subject = "Chart", RTFBody = @"{\rtf1 chart}" };
+        mail.Attachments.Add(new Attachment { FileName = "chart.bin", IsOLEObject = isOLEObject });
+
+        string content = Encoding.UTF8.GetString(SaveListWithEmbedded(mail, "chart.msg").Content);
+
+        Assert.Equal(isOLEObject, content.Contains(@"RTFBody: {\rtf1 chart}"));
     }
 }

@@ -78,7 +78,9 @@ namespace PSTWriter
         }
 
         /// <summary>
-        /// Copies what every item kind has onto its RDO copy: Subject, Body and UnRead.
+        /// Copies what every item kind has onto its RDO copy: Subject, Body, UnRead, and each
+        /// embedded item, attached through MapToRDOEmbeddedAttachmentObject with the item's own
+        /// lower-cased full type name, so that embedded items nest.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MapCommonFields(GenericMessageItem p_objItem, RDOMail p_rdoItem)
@@ -86,6 +88,19 @@ namespace PSTWriter
             p_rdoItem.Subject = p_objItem.Subject;
             p_rdoItem.Body = p_objItem.Body;
             p_rdoItem.UnRead = p_objItem.UnRead;
+
+            string strCallerType = p_objItem.GetType().ToString().ToLower();
+            foreach (Attachment objAttach in p_objItem.Attachments)
+            {
+                if (objAttach.EmbeddedMessage == null)
+                    continue;
+
+                object objParent = p_rdoItem;
+                RDOAttachment rdoAttach = null;
+                MapToRDOEmbeddedAttachmentObject(strCallerType, ref objParent, ref rdoAttach, objAttach);
+                if (rdoAttach != null)
+                    Marshal.ReleaseComObject(rdoAttach);
+            }
         }
 
         /// <summary>
@@ -107,6 +122,11 @@ namespace PSTWriter
         private void EmailItemToRDOMail(Mail p_objMail, ref RDOMail p_rdoMail, bool p_bSave)
         {
             MapCommonFields(p_objMail, p_rdoMail);
+
+            // OLE objects live only in the RTF body, so it is copied when the mail holds one.
+            if (IsOLEObjectPresent(p_objMail))
+                p_rdoMail.RTFBody = p_objMail.RTFBody;
+
             if (p_bSave)
                 p_rdoMail.Save();
         }
