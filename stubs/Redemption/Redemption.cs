@@ -144,15 +144,12 @@ namespace Redemption
         {
             var folder = (RDOFolder)Parent;
             long size = Encoding.UTF8.GetByteCount(ToText());
-            lock (folder.Store)
-            {
-                if (folder.Store.Size - m_savedSize + size > folder.Store.SizeLimit)
-                    throw new IOException("IMessage::SaveChanges failed: MAPI_E_NOT_ENOUGH_DISK");
-                folder.Store.Size += size - m_savedSize;
-                m_savedSize = size;
-                if (!folder.Items.m_items.Contains(this))
-                    folder.Items.m_items.Add(this);
-            }
+            if (folder.Store.Size - m_savedSize + size > folder.Store.SizeLimit)
+                throw new IOException("IMessage::SaveChanges failed: MAPI_E_NOT_ENOUGH_DISK");
+            folder.Store.Size += size - m_savedSize;
+            m_savedSize = size;
+            if (!folder.Items.m_items.Contains(this))
+                folder.Items.m_items.Add(this);
         }
 
         public void SaveAs(string Path, rdoSaveAsType Type)
