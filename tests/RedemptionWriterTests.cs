@@ -89,6 +89,18 @@ public class RedemptionWriterTests : IDisposable
         Assert.Equal(expected ? 1 : 0, Folder(store, "Lists").Items.Count());
     }
 
+    [Fact]
+    public void AFullDriveWhileMakingTheFolderRaisesTheEvent()
+    {
+        RedemptionWriter writer = OpenWriter(out RDOStore store);
+        store.SizeLimit = 0;
+        int events = 0;
+        writer.OnExportDriveFull += (sender, e) => events++;
+
+        Assert.False(writer.SaveDistListToPST(List("Team"), "Lists"));
+        Assert.Equal(1, events);
+    }
+
     private RDOAttachment SaveListWithEmbedded(GenericMessageItem embedded, string fileName)
     {
         RedemptionWriter writer = OpenWriter(out RDOStore store);

@@ -75,7 +75,7 @@ namespace PSTWriter
                 // An error thrown outside the save loop, such as while creating the folder or
                 // mapping fields, can still come from a full drive, so the same drive-full event
                 // is raised here.
-                if (excp.Message.Contains(" MAPI_E_NOT_ENOUGH_DISK"))
+                if (excp.Message.Contains("MAPI_E_NOT_ENOUGH_DISK"))
                 {
 					RaiseOnExportDriveFull();
                 }

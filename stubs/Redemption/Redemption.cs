@@ -81,8 +81,11 @@ namespace Redemption
             return m_folders.Find(f => string.Equals(f.Name, (string)Index, StringComparison.OrdinalIgnoreCase));
         }
 
+        /// <summary>A new subfolder; fails as on a full disk when the store has reached its size limit.</summary>
         public RDOFolder Add(string Name)
         {
+            if (m_parent.Store.Size >= m_parent.Store.SizeLimit)
+                throw new IOException("MAPI_E_NOT_ENOUGH_DISK: no room for folder " + Name);
             var folder = new RDOFolder(m_parent.Store, Name);
             m_folders.Add(folder);
             return folder;
