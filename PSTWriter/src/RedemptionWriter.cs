@@ -112,12 +112,12 @@ namespace PSTWriter
         /// <summary>
         /// Builds an embedded-item attachment on the parent item. The attached item is rebuilt as a
         /// new RDO item, written to a temporary .msg file, and that file is added as an attachment.
-        /// iCallerType must be the lower-cased full type name of the parent's source item, the same
+        /// p_strCallerType must be the lower-cased full type name of the parent's source item, the same
         /// form compared against strClsName below. Errors are only logged, so on failure
         /// p_rdoAttach may be left as the caller passed it.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected void MapToRDOEmbeddedAttachmentObject(string iCallerType, ref object p_ParentObject, ref RDOAttachment p_rdoAttach, Attachment attach)
+        protected void MapToRDOEmbeddedAttachmentObject(string p_strCallerType, ref object p_ParentObject, ref RDOAttachment p_rdoAttach, Attachment attach)
         {
             string strTempAttachPath = null;
             string strExt = null;
@@ -172,7 +172,7 @@ namespace PSTWriter
             try
             {
                 // Get parent item's parent folder
-                switch (iCallerType)
+                switch (p_strCallerType)
                 {
                     case "torteza.sysmessagingitems.mail":
                         objEmail = (RDOMail)p_ParentObject;
@@ -386,7 +386,7 @@ namespace PSTWriter
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsOLEObjectPresent(Mail p_objMail)
         {
-            bool bOkToContinue = false;
+            bool bOLEObjectPresent = false;
             string strFnName = "IsOLEObjectPresent";
 
             try
@@ -404,7 +404,7 @@ namespace PSTWriter
                             Attachment objAttach = (Attachment)p_objMail.Attachments[j];
                             if (null != objAttach && objAttach.IsOLEObject)
                             {
-                                bOkToContinue = true;
+                                bOLEObjectPresent = true;
                                 break;
                             }
                         }
@@ -422,7 +422,7 @@ namespace PSTWriter
                 m_objLogFile.LogError("RedemptionWriter", strFnName, excp);
             }
 
-            return bOkToContinue;
+            return bOLEObjectPresent;
         }
 
 
