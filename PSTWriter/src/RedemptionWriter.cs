@@ -120,7 +120,6 @@ namespace PSTWriter
         protected void MapToRDOEmbeddedAttachmentObject(string p_strCallerType, ref object p_ParentObject, ref RDOAttachment p_rdoAttach, Attachment attach)
         {
             string strTempAttachPath = null;
-            string strExt = null;
 
             if (null == p_ParentObject)
                 return;
@@ -209,7 +208,7 @@ namespace PSTWriter
                 string strClsName = attach.EmbeddedMessage.GetType().ToString().ToLower();
                 // The embedded item is created through the parent's folder items. Afterwards it is
                 // only written out with SaveAs to the temp file, not with Save.
-                objItems = (RDOItems)objRDOParentFolder.Items;
+                objItems = objRDOParentFolder.Items;
                 bool bEmbeddedSaved = false;
 
                 switch (strClsName)
@@ -281,40 +280,40 @@ namespace PSTWriter
                     // which Attachments collection receives the .msg file.
                     if (objEmail != null)
                     {
-                        objAttachs = (RDOAttachments)objEmail.Attachments;
-                        p_rdoAttach = (RDOAttachment)((objAttachs.Add((object)strTempAttachPath, null, (object)attach.Position, attach.FileName)));
+                        objAttachs = objEmail.Attachments;
+                        p_rdoAttach = objAttachs.Add(strTempAttachPath, null, attach.Position, attach.FileName);
                     }
                     else if (objContact != null)
                     {
-                        objAttachs = (RDOAttachments)objContact.Attachments;
-                        p_rdoAttach = (RDOAttachment)((objAttachs.Add((object)strTempAttachPath, null, (object)attach.Position, attach.FileName)));
+                        objAttachs = objContact.Attachments;
+                        p_rdoAttach = objAttachs.Add(strTempAttachPath, null, attach.Position, attach.FileName);
                     }
                     else if (objRDOAppt != null)
                     {
-                        objAttachs = (RDOAttachments)objRDOAppt.Attachments;
-                        p_rdoAttach = (RDOAttachment)((objAttachs.Add((object)strTempAttachPath, null, (object)attach.Position, attach.FileName)));
+                        objAttachs = objRDOAppt.Attachments;
+                        p_rdoAttach = objAttachs.Add(strTempAttachPath, null, attach.Position, attach.FileName);
                     }
                     else if (objRDONote != null)
                     {
-                        objAttachs = (RDOAttachments)objRDONote.Attachments;
-                        p_rdoAttach = (RDOAttachment)((objAttachs.Add((object)strTempAttachPath, null, (object)attach.Position, attach.FileName)));
+                        objAttachs = objRDONote.Attachments;
+                        p_rdoAttach = objAttachs.Add(strTempAttachPath, null, attach.Position, attach.FileName);
                     }
                     else if (objRDOTask != null)
                     {
-                        objAttachs = (RDOAttachments)objRDOTask.Attachments;
-                        p_rdoAttach = (RDOAttachment)((objAttachs.Add((object)strTempAttachPath, null, (object)attach.Position, attach.FileName)));
+                        objAttachs = objRDOTask.Attachments;
+                        p_rdoAttach = objAttachs.Add(strTempAttachPath, null, attach.Position, attach.FileName);
                     }
                     else if (objRDOJournal != null)
                     {
-                        objAttachs = (RDOAttachments)objRDOJournal.Attachments;
-                        p_rdoAttach = (RDOAttachment)((objAttachs.Add((object)strTempAttachPath, null, (object)attach.Position, attach.FileName)));
+                        objAttachs = objRDOJournal.Attachments;
+                        p_rdoAttach = objAttachs.Add(strTempAttachPath, null, attach.Position, attach.FileName);
                     }
                     else if (objRDODistList != null)
                     {
-                        objAttachs = (RDOAttachments)objRDODistList.Attachments;
+                        objAttachs = objRDODistList.Attachments;
                         // Distribution lists use DisplayName as the attachment's display name; all
                         // other parent types use FileName.
-                        p_rdoAttach = (RDOAttachment)((objAttachs.Add((object)strTempAttachPath, null, (object)attach.Position, attach.DisplayName)));
+                        p_rdoAttach = objAttachs.Add(strTempAttachPath, null, attach.Position, attach.DisplayName);
                     }
                 }
 
@@ -401,7 +400,7 @@ namespace PSTWriter
                         // still checked.
                         try
                         {
-                            Attachment objAttach = (Attachment)p_objMail.Attachments[j];
+                            Attachment objAttach = p_objMail.Attachments[j];
                             if (null != objAttach && objAttach.IsOLEObject)
                             {
                                 bOLEObjectPresent = true;
